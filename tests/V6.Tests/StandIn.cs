@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using SqlServerStandIn;
+using Xunit;
+
+namespace V6.Tests
+{
+    /// <summary>
+    /// Starts the SQL Server stand-in in-process on a free loopback port, loaded with the schema and
+    /// the example's sample data.
+    /// </summary>
+    public sealed class StandIn : IDisposable
+    {
+        readonly TdsServer server;
+
+        public StandIn()
+        {
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "src", "V6.sql")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            server = new TdsServer(0, new[] { Path.Combine(root, "src", "V6.sql"), Path.Combine(root, "example", "sample.sql") });
+            ConnectionString = "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=V6;User ID=v6;Password=v6";
+        }
+
+        public string ConnectionString { get; private set; }
+
+        public V6DataContext Open()
+        {
+            return new V6DataContext(ConnectionString);
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+    }
+
+    [CollectionDefinition("stand-in")]
+    public class StandInCollection : ICollectionFixture<StandIn>
+    {
+    }
+}
