@@ -65,11 +65,11 @@ namespace V6
         /// <summary>
         /// Collection of finish colours belonging to this group
         /// </summary>
-        [Association(Storage = "_v6FinColors", OtherKey = "_finGrpId", ThisKey = "Id")]
+        [Association(Storage = "_v6FinColors", OtherKey = "_libId,_finGrpId", ThisKey = "_libId,Id")]
         public ICollection<V6FinColor> V6FinColors
         {
-            // Colours are linked on group id alone, without the library id, so a group's set can
-            // include colours from other libraries that share that id.
+            // Colours are linked on library id and group id, the reverse of V6FinColor.V6FinishGroup,
+            // so a group's set holds only colours of its own library.
             get { return _v6FinColors; }
             // Assign replaces the contents of the set while keeping the tracked EntitySet
             // instance.
