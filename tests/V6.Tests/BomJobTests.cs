@@ -106,6 +106,7 @@ namespace V6.Tests
                 Assert.Equal("STD", colour.Library.Code);
                 Assert.True(colour.IsActive);
                 Assert.Null(Quote(context, 2, 1).FinColor);
+                Assert.Null(Quote(context, 3, 1).FinColor);
             }
         }
 
