@@ -14,11 +14,6 @@ namespace V6.Tests
             this.db = db;
         }
 
-        V6Quote Quote(V6DataContext context, int id, int version)
-        {
-            return context.V6Quotes.Single(q => q.Id == id && q.Version == version);
-        }
-
         V6QuoteItem Window(V6DataContext context)
         {
             return context.V6QuoteItems.Single(i => i.Id == 101);
@@ -72,8 +67,8 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                Assert.Equal(new[] { "GF", "L1" }, Quote(context, 1, 2).V6QuoteGroups.OrderBy(g => g.Id).Select(g => g.Code));
-                Assert.Equal(new[] { "GF", "OLD" }, Quote(context, 1, 1).V6QuoteGroups.OrderBy(g => g.Id).Select(g => g.Code));
+                Assert.Equal(new[] { "GF", "L1" }, StandIn.Quote(context, 1, 2).V6QuoteGroups.OrderBy(g => g.Id).Select(g => g.Code));
+                Assert.Equal(new[] { "GF", "OLD" }, StandIn.Quote(context, 1, 1).V6QuoteGroups.OrderBy(g => g.Id).Select(g => g.Code));
                 var prices = context.V6QuoteGroupPrices.Where(p => p.GroupId == 3).ToList().Single();
                 Assert.Equal(new decimal?[] { 300m, null, 345m, 10m, 335m, null }, new[] { prices.Cost, prices.CostLab, prices.GrossSellPrice, prices.Discount, prices.NettSellPrice, prices.NettSellPriceLab });
             }
@@ -84,14 +79,14 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var quote = Quote(context, 1, 2);
+                var quote = StandIn.Quote(context, 1, 2);
                 var item = Window(context);
                 var bar = context.V6BomBars.Single(b => b.V6BomCutPlan.Id == 1);
                 var items = new V6BomItem[] { item.V6BomPieces.Single(p => p.Id == 1), item.V6BomComponents.Single(c => c.Id == 1), item.V6BomFills.Single(), item.V6LabourItems.Single(l => l.Id == 1), bar };
                 var found = items.Select(b => string.Join(" ", b.GetV6BomGroupQtyList(context, quote)
                     .Select(g => g.Qty + ":" + (g.V6QuoteGroup == null ? "none" : g.V6QuoteGroup.Code)).OrderBy(s => s)));
                 Assert.Equal(new[] { "0.5:L1 1.5:GF", "1:none 2.75:GF", "1:none 2:L1", "1:GF", "1:GF" }, found);
-                Assert.Equal("OLD", item.V6BomFills.Single().GetV6BomGroupQtyList(context, Quote(context, 1, 1)).Single(g => g.Qty == 1).V6QuoteGroup.Code);
+                Assert.Equal("OLD", item.V6BomFills.Single().GetV6BomGroupQtyList(context, StandIn.Quote(context, 1, 1)).Single(g => g.Qty == 1).V6QuoteGroup.Code);
             }
         }
 
@@ -100,13 +95,13 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var colour = Quote(context, 1, 2).FinColor;
+                var colour = StandIn.Quote(context, 1, 2).FinColor;
                 Assert.Equal("SIL: Silver", colour.ToString());
                 Assert.Equal("Anodised", colour.V6FinishGroup.Descr);
                 Assert.Equal("STD", colour.Library.Code);
                 Assert.True(colour.IsActive);
-                Assert.Null(Quote(context, 2, 1).FinColor);
-                Assert.Null(Quote(context, 3, 1).FinColor);
+                Assert.Null(StandIn.Quote(context, 2, 1).FinColor);
+                Assert.Null(StandIn.Quote(context, 3, 1).FinColor);
             }
         }
 
@@ -115,9 +110,9 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var links = Quote(context, 1, 2).V6QuoteContactLinks.OrderBy(l => l.ContactType).ToList();
+                var links = StandIn.Quote(context, 1, 2).V6QuoteContactLinks.OrderBy(l => l.ContactType).ToList();
                 Assert.Equal(new[] { "Ann Lee SellTo v2", "Bob Ray ShipTo v2" }, links.Select(l => l.Contact.Name + " " + (V6Contact.ContactType)l.ContactType + " v" + l.V6Quote.Version));
-                Assert.Equal(new[] { "Ann Lee SellTo v2", "Bob Ray ChargeTo v1" }, Quote(context, 1, 1).V6QuoteContactLinks.OrderBy(l => l.ContactType)
+                Assert.Equal(new[] { "Ann Lee SellTo v2", "Bob Ray ChargeTo v1" }, StandIn.Quote(context, 1, 1).V6QuoteContactLinks.OrderBy(l => l.ContactType)
                     .Select(l => l.Contact.Name + " " + (V6Contact.ContactType)l.ContactType + " v" + l.V6Quote.Version));
             }
         }

@@ -18,25 +18,20 @@ namespace V6.Tests
             this.db = db;
         }
 
-        V6Quote Quote(V6DataContext context, int id, int version)
-        {
-            return context.V6Quotes.Single(q => q.Id == id && q.Version == version);
-        }
-
         [Fact]
         public void ContextReadsEveryTableWritesNothingBackAndClosesOnDispose()
         {
             var context = db.Open();
             foreach (var field in typeof(V6DataContext).GetFields().Where(f => f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Table<>)))
                 Assert.True(((IEnumerable)field.GetValue(context)).Cast<object>().Any(), field.Name);
-            Quote(context, 3, 1).Title = "Changed";
+            StandIn.Quote(context, 3, 1).Title = "Changed";
             context.SubmitChanges();
             var connection = context.Connection;
             connection.Open();
             context.Dispose();
             Assert.Equal(ConnectionState.Closed, connection.State);
             using (var other = db.Open())
-                Assert.Equal("Garage door", Quote(other, 3, 1).Title);
+                Assert.Equal("Garage door", StandIn.Quote(other, 3, 1).Title);
         }
 
         [Fact]
@@ -64,7 +59,7 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var quote = Quote(context, 3, 1);
+                var quote = StandIn.Quote(context, 3, 1);
                 Assert.Equal("7", quote.Code);
                 Assert.Equal("C13", quote.Customer.ToString());
                 Assert.Null(quote.CustomerAddress.Address);
@@ -77,7 +72,7 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var related = context.GetGroupOfV6Quotes(Quote(context, 1, 1));
+                var related = context.GetGroupOfV6Quotes(StandIn.Quote(context, 1, 1));
                 Assert.Equal(new[] { "Q-42-B v2", "Q-42-C v1" }, related.OrderBy(q => q.Id).Select(q => q.Code + " v" + q.Version));
                 Assert.Null(context.GetGroupOfV6Quotes(null));
             }
@@ -88,10 +83,10 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var quote = Quote(context, 1, 2);
+                var quote = StandIn.Quote(context, 1, 2);
                 Assert.Equal(new[] { "Door D1", "Window W1", "Trim" }, quote.V6QuoteItems.Select(i => i.ToString()));
                 Assert.All(quote.V6QuoteItems, i => Assert.Same(quote, i.V6Quote));
-                Assert.Equal(new[] { "Window W1", "Old window" }, Quote(context, 1, 1).V6QuoteItems.Select(i => i.ToString()));
+                Assert.Equal(new[] { "Window W1", "Old window" }, StandIn.Quote(context, 1, 1).V6QuoteItems.Select(i => i.ToString()));
                 Assert.Equal(1, context.V6QuoteItems.Single(i => i.Id == 103).V6Quote.Version);
             }
         }
@@ -156,7 +151,7 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var plans = Quote(context, 1, 2).CutPlans.OrderBy(p => p.Id).ToList();
+                var plans = StandIn.Quote(context, 1, 2).CutPlans.OrderBy(p => p.Id).ToList();
                 Assert.Equal(new[] { 1, 2 }, plans.Select(p => p.Id));
                 var plan = plans[0];
                 Assert.Equal("E100: Outer frame", plan.V6Extrusion.ToString());

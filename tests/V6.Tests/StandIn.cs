@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using SqlServerStandIn;
 using Xunit;
 
@@ -27,6 +28,11 @@ namespace V6.Tests
         public V6DataContext Open()
         {
             return new V6DataContext(ConnectionString);
+        }
+
+        public static V6Quote Quote(V6DataContext context, int id, int version)
+        {
+            return context.V6Quotes.Single(q => q.Id == id && q.Version == version);
         }
 
         public void Dispose()
