@@ -302,16 +302,17 @@ namespace SqlServerStandIn
         sealed class ResultSet
         {
             readonly List<string> names = new List<string>();
-            readonly List<string> types = new List<string>();
+            readonly List<Column> columns = new List<Column>();
             public readonly List<object[]> Rows = new List<object[]>();
 
             public static ResultSet Read(SqliteDataReader reader)
             {
                 var result = new ResultSet();
+                var declared = new List<string>();
                 for (int i = 0; i < reader.FieldCount; i++)
                 {
                     result.names.Add(reader.GetName(i));
-                    result.types.Add(reader.GetDataTypeName(i).ToUpperInvariant());
+                    declared.Add(reader.GetDataTypeName(i).ToUpperInvariant());
                 }
                 while (reader.Read())
                 {
@@ -321,15 +322,18 @@ namespace SqlServerStandIn
                     result.Rows.Add(row);
                 }
                 // A computed column has no declared type: it takes the type of its first value.
-                for (int i = 0; i < result.types.Count; i++)
-                    if (result.types[i] == "")
+                for (int i = 0; i < declared.Count; i++)
+                {
+                    if (declared[i] == "")
                     {
                         var value = result.Rows.Find(r => r[i] != null);
                         object first = value == null ? null : value[i];
-                        result.types[i] = first is string ? "NVARCHAR" : first is double || first is float ? "FLOAT"
+                        declared[i] = first is string ? "NVARCHAR" : first is double || first is float ? "FLOAT"
                             : first is decimal ? "DECIMAL(38,10)" : first is DateTime ? "DATETIME"
                             : first is long && ((long)first > int.MaxValue || (long)first < int.MinValue) ? "BIGINT" : "INT";
                     }
+                    result.columns.Add(new Column(declared[i]));
+                }
                 return result;
             }
 
@@ -341,71 +345,92 @@ namespace SqlServerStandIn
                 {
                     reply.Int(0);
                     reply.UShort(0x0009); // nullable, updatable
-                    string type = types[i];
-                    if (type.Contains("SMALLINT")) reply.Bytes(0x26, 2);
-                    else if (type.Contains("BIGINT")) reply.Bytes(0x26, 8);
-                    else if (type.Contains("INT")) reply.Bytes(0x26, 4);
-                    else if (type.Contains("DEC") || type.Contains("NUMERIC"))
-                    {
-                        var m = Regex.Match(type, @"\((\d+)\s*(?:,\s*(\d+))?\)");
-                        reply.Bytes(0x6A, 17, m.Success ? byte.Parse(m.Groups[1].Value) : (byte)18,
-                            m.Success && m.Groups[2].Success ? byte.Parse(m.Groups[2].Value) : (byte)0);
-                    }
-                    else if (type.Contains("DATE") || type.Contains("TIME")) reply.Bytes(0x6F, 8);
-                    else if (type.Contains("BIT") || type.Contains("BOOL")) reply.Bytes(0x68, 1);
-                    else if (type.Contains("REAL") || type.Contains("FLOA") || type.Contains("DOUB")) reply.Bytes(0x6D, 8);
-                    else
-                    {
-                        var m = Regex.Match(type, @"^N?CHAR\s*\((\d+)\)");
-                        reply.Bytes(m.Success ? (byte)0xEF : (byte)0xE7);
-                        reply.UShort(m.Success ? 2 * int.Parse(m.Groups[1].Value) : 8000);
-                        reply.Bytes(Collation);
-                    }
+                    columns[i].WriteTypeInfo(reply);
                     reply.Bytes(Tokens.BVarChar(names[i]));
                 }
                 foreach (var row in Rows)
                 {
                     reply.Bytes(0xD1);
-                    for (int i = 0; i < row.Length; i++) WriteValue(reply, types[i], row[i]);
+                    for (int i = 0; i < row.Length; i++) columns[i].WriteValue(reply, row[i]);
+                }
+            }
+        }
+
+        /// <summary>The TDS type of a column, taken once from its declared SQL type.</summary>
+        sealed class Column
+        {
+            readonly byte token, size, precision, scale;
+            readonly int maxLength = 8000;
+
+            public Column(string type)
+            {
+                if (type.Contains("SMALLINT")) { token = 0x26; size = 2; }
+                else if (type.Contains("BIGINT")) { token = 0x26; size = 8; }
+                else if (type.Contains("INT")) { token = 0x26; size = 4; }
+                else if (type.Contains("DEC") || type.Contains("NUMERIC"))
+                {
+                    var m = Regex.Match(type, @"\((\d+)\s*(?:,\s*(\d+))?\)");
+                    token = 0x6A;
+                    size = 17;
+                    precision = m.Success ? byte.Parse(m.Groups[1].Value) : (byte)18;
+                    scale = m.Success && m.Groups[2].Success ? byte.Parse(m.Groups[2].Value) : (byte)0;
+                }
+                else if (type.Contains("DATE") || type.Contains("TIME")) { token = 0x6F; size = 8; }
+                else if (type.Contains("BIT") || type.Contains("BOOL")) { token = 0x68; size = 1; }
+                else if (type.Contains("REAL") || type.Contains("FLOA") || type.Contains("DOUB")) { token = 0x6D; size = 8; }
+                else
+                {
+                    var m = Regex.Match(type, @"^N?CHAR\s*\((\d+)\)");
+                    token = m.Success ? (byte)0xEF : (byte)0xE7;
+                    if (m.Success) maxLength = 2 * int.Parse(m.Groups[1].Value);
                 }
             }
 
-            static void WriteValue(Tokens reply, string type, object value)
+            public void WriteTypeInfo(Tokens reply)
+            {
+                if (token == 0x6A) reply.Bytes(token, size, precision, scale);
+                else if (token == 0xEF || token == 0xE7)
+                {
+                    reply.Bytes(token);
+                    reply.UShort(maxLength);
+                    reply.Bytes(Collation);
+                }
+                else reply.Bytes(token, size);
+            }
+
+            public void WriteValue(Tokens reply, object value)
             {
                 var c = CultureInfo.InvariantCulture;
-                bool isNull = value == null;
-                if (type.Contains("SMALLINT")) { reply.Bytes(isNull ? (byte)0 : (byte)2); if (!isNull) reply.Bytes(BitConverter.GetBytes(Convert.ToInt16(value, c))); }
-                else if (type.Contains("BIGINT")) { reply.Bytes(isNull ? (byte)0 : (byte)8); if (!isNull) reply.Bytes(BitConverter.GetBytes(Convert.ToInt64(value, c))); }
-                else if (type.Contains("INT")) { reply.Bytes(isNull ? (byte)0 : (byte)4); if (!isNull) reply.Int(Convert.ToInt32(value, c)); }
-                else if (type.Contains("DEC") || type.Contains("NUMERIC"))
+                if (token == 0xEF || token == 0xE7)
                 {
-                    if (isNull) { reply.Bytes(0); return; }
-                    var m = Regex.Match(type, @",\s*(\d+)\)");
-                    int scale = m.Success ? int.Parse(m.Groups[1].Value) : 0;
-                    decimal d = Math.Round(Convert.ToDecimal(value, c), scale);
-                    for (int s = 0; s < scale; s++) d *= 10;
-                    var bits = decimal.GetBits(decimal.Truncate(d));
-                    reply.Bytes(17, d >= 0 ? (byte)1 : (byte)0);
-                    reply.Int(bits[0]); reply.Int(bits[1]); reply.Int(bits[2]); reply.Int(0);
-                }
-                else if (type.Contains("DATE") || type.Contains("TIME"))
-                {
-                    if (isNull) { reply.Bytes(0); return; }
-                    var t = value is DateTime ? (DateTime)value : DateTime.Parse(Convert.ToString(value, c), c);
-                    var since = t - new DateTime(1900, 1, 1);
-                    reply.Bytes(8);
-                    reply.Int((int)Math.Floor(since.TotalDays));
-                    reply.Int((int)Math.Round((since - TimeSpan.FromDays(Math.Floor(since.TotalDays))).TotalMilliseconds * 0.3));
-                }
-                else if (type.Contains("BIT") || type.Contains("BOOL")) { reply.Bytes(isNull ? (byte)0 : (byte)1); if (!isNull) reply.Bytes(Convert.ToBoolean(value, c) ? (byte)1 : (byte)0); }
-                else if (type.Contains("REAL") || type.Contains("FLOA") || type.Contains("DOUB")) { reply.Bytes(isNull ? (byte)0 : (byte)8); if (!isNull) reply.Bytes(BitConverter.GetBytes(Convert.ToDouble(value, c))); }
-                else if (isNull) reply.UShort(0xFFFF);
-                else
-                {
+                    if (value == null) { reply.UShort(0xFFFF); return; }
                     var bytes = Encoding.Unicode.GetBytes(Convert.ToString(value, c));
                     reply.UShort(bytes.Length);
                     reply.Bytes(bytes);
+                    return;
                 }
+                if (value == null) { reply.Bytes(0); return; }
+                reply.Bytes(size);
+                if (token == 0x26)
+                    reply.Bytes(size == 2 ? BitConverter.GetBytes(Convert.ToInt16(value, c))
+                        : size == 4 ? BitConverter.GetBytes(Convert.ToInt32(value, c)) : BitConverter.GetBytes(Convert.ToInt64(value, c)));
+                else if (token == 0x6A)
+                {
+                    decimal d = Math.Round(Convert.ToDecimal(value, c), scale);
+                    for (int s = 0; s < scale; s++) d *= 10;
+                    var bits = decimal.GetBits(decimal.Truncate(d));
+                    reply.Bytes(d >= 0 ? (byte)1 : (byte)0);
+                    reply.Int(bits[0]); reply.Int(bits[1]); reply.Int(bits[2]); reply.Int(0);
+                }
+                else if (token == 0x6F)
+                {
+                    var t = value is DateTime ? (DateTime)value : DateTime.Parse(Convert.ToString(value, c), c);
+                    var since = t - new DateTime(1900, 1, 1);
+                    reply.Int((int)Math.Floor(since.TotalDays));
+                    reply.Int((int)Math.Round((since - TimeSpan.FromDays(Math.Floor(since.TotalDays))).TotalMilliseconds * 0.3));
+                }
+                else if (token == 0x68) reply.Bytes(Convert.ToBoolean(value, c) ? (byte)1 : (byte)0);
+                else reply.Bytes(BitConverter.GetBytes(Convert.ToDouble(value, c)));
             }
         }
 
