@@ -40,7 +40,7 @@ INSERT INTO [CONTACT] VALUES (2, 'Bob Ray', 'Site manager', NULL, NULL, NULL, '5
 INSERT INTO [Quote] VALUES (1, 1, 'Q', 42, 'B', 'Shop front', '2026-03-01 09:30:00', '2026-04-01 00:00:00', 1, 1, 2, 'PO-7', 'First draft', 1000, 800, 200, 150, 10);
 INSERT INTO [Quote] VALUES (1, 2, 'Q', 42, 'B', 'Shop front rev', '2026-03-05 14:00:00', '2026-04-15 00:00:00', 1, 1, 2, 'PO-7', 'Revised', 1250.5, 900, 240, 180, 10);
 INSERT INTO [Quote] VALUES (2, 1, 'Q', 42, 'C', 'Canopy', NULL, NULL, 1, 1, 3, NULL, NULL, 300, 250, NULL, NULL, 20);
-INSERT INTO [Quote] VALUES (3, 1, ' ', 7, '', 'Garage door', NULL, NULL, 2, 3, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 30);
+INSERT INTO [Quote] VALUES (3, 1, ' ', 7, '', 'Garage door', NULL, NULL, 2, 3, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL);
 
 INSERT INTO [QTE_OPT_FINCOL] VALUES (10, 1, 1, 1, 1);
 INSERT INTO [QTE_OPT_FINCOL] VALUES (10, 2, 1, 1, 2);

@@ -164,10 +164,10 @@ namespace V6
         public V6FinColor FinColor 
         {
             // SingleOrDefault throws if more than one link has logical option 1 and option type 1;
-            // none gives a null colour.
+            // none, or no option header on the quote, gives a null colour.
             get
             {
-                var links = _v6OptLinks.SingleOrDefault(lnk => lnk.LogicalOption == 1 && lnk.OptionType == 1);
+                var links = _FinColLinkId == null ? null : _v6OptLinks.SingleOrDefault(lnk => lnk.LogicalOption == 1 && lnk.OptionType == 1);
                 return links==null? null : links.V6FinColor;
             }
         }

@@ -101,6 +101,7 @@ namespace V6.Tests
                 Assert.Equal("STD", colour.Library.Code);
                 Assert.True(colour.IsActive);
                 Assert.Null(StandIn.Quote(context, 2, 1).FinColor);
+                // Quote 7 has no option header.
                 Assert.Null(StandIn.Quote(context, 3, 1).FinColor);
             }
         }
