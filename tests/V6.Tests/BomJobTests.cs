@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -14,17 +16,12 @@ namespace V6.Tests
             this.db = db;
         }
 
-        V6QuoteItem Window(V6DataContext context)
-        {
-            return context.V6QuoteItems.Single(i => i.Id == 101);
-        }
-
         [Fact]
         public void ComponentsGiveQuantityPartAndComponentDetails()
         {
             using (var context = db.Open())
             {
-                var components = Window(context).V6BomComponents.OrderBy(c => c.Id).ToList();
+                var components = StandIn.Window(context).V6BomComponents.OrderBy(c => c.Id).ToList();
                 var handle = components[0];
                 Assert.Equal(2, handle.Qty);
                 Assert.Equal("H10-WHT", handle.PartCode);
@@ -47,7 +44,7 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var fill = Window(context).V6BomFills.Single();
+                var fill = StandIn.Window(context).V6BomFills.Single();
                 Assert.Equal(254.0, fill.Height, 6);
                 Assert.Equal(927.1, fill.Width, 6);
                 Assert.Equal(2, fill.Qty);
@@ -80,7 +77,7 @@ namespace V6.Tests
             using (var context = db.Open())
             {
                 var quote = StandIn.Quote(context, 1, 2);
-                var item = Window(context);
+                var item = StandIn.Window(context);
                 var bar = context.V6BomBars.Single(b => b.V6BomCutPlan.Id == 1);
                 var items = new V6BomItem[] { item.V6BomPieces.Single(p => p.Id == 1), item.V6BomComponents.Single(c => c.Id == 1), item.V6BomFills.Single(), item.V6LabourItems.Single(l => l.Id == 1), bar };
                 var found = items.Select(b => string.Join(" ", b.GetV6BomGroupQtyList(context, quote)
@@ -111,10 +108,10 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var links = StandIn.Quote(context, 1, 2).V6QuoteContactLinks.OrderBy(l => l.ContactType).ToList();
-                Assert.Equal(new[] { "Ann Lee SellTo v2", "Bob Ray ShipTo v2" }, links.Select(l => l.Contact.Name + " " + (V6Contact.ContactType)l.ContactType + " v" + l.V6Quote.Version));
-                Assert.Equal(new[] { "Ann Lee SellTo v2", "Bob Ray ChargeTo v1" }, StandIn.Quote(context, 1, 1).V6QuoteContactLinks.OrderBy(l => l.ContactType)
-                    .Select(l => l.Contact.Name + " " + (V6Contact.ContactType)l.ContactType + " v" + l.V6Quote.Version));
+                Func<V6Quote, IEnumerable<string>> contacts = quote => quote.V6QuoteContactLinks.OrderBy(l => l.ContactType)
+                    .Select(l => l.Contact.Name + " " + (V6Contact.ContactType)l.ContactType + " v" + l.V6Quote.Version);
+                Assert.Equal(new[] { "Ann Lee SellTo v2", "Bob Ray ShipTo v2" }, contacts(StandIn.Quote(context, 1, 2)));
+                Assert.Equal(new[] { "Ann Lee SellTo v2", "Bob Ray ChargeTo v1" }, contacts(StandIn.Quote(context, 1, 1)));
             }
         }
 

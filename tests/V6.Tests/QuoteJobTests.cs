@@ -96,7 +96,7 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var item = context.V6QuoteItems.Single(i => i.Id == 101);
+                var item = StandIn.Window(context);
                 var labour = item.V6LabourItems.OrderBy(l => l.Id).ToList();
                 Assert.Equal(new[] { 30, 2 }, labour.Select(l => l.Duration));
                 Assert.Equal(32, item.Duration);
@@ -125,7 +125,7 @@ namespace V6.Tests
         {
             using (var context = db.Open())
             {
-                var item = context.V6QuoteItems.Single(i => i.Id == 101);
+                var item = StandIn.Window(context);
                 var piece = item.V6BomPieces.Single(p => p.Id == 1);
                 Assert.Equal(999.998, piece.Length, 3);
                 Assert.Equal(2, piece.Qty);
@@ -140,8 +140,9 @@ namespace V6.Tests
                 Assert.Equal("SIL: Silver", piece.V6FinColor.ToString());
                 Assert.Equal("GF", piece.V6QuoteGroup.Code);
                 Assert.True(item.IsOptimised);
-                Assert.Equal("F", context.V6QuoteItems.Single(i => i.Id == 102).quoteItemExtrusion.Optimised);
-                Assert.False(context.V6QuoteItems.Single(i => i.Id == 102).IsOptimised);
+                var door = context.V6QuoteItems.Single(i => i.Id == 102);
+                Assert.Equal("F", door.quoteItemExtrusion.Optimised);
+                Assert.False(door.IsOptimised);
                 Assert.Null(context.V6QuoteItems.Single(i => i.Id == 105).quoteItemExtrusion);
             }
         }

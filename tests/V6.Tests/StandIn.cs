@@ -35,6 +35,12 @@ namespace V6.Tests
             return context.V6Quotes.Single(q => q.Id == id && q.Version == version);
         }
 
+        /// <summary>Line item 101, the window of quote 42 that carries every kind of BOM row.</summary>
+        public static V6QuoteItem Window(V6DataContext context)
+        {
+            return context.V6QuoteItems.Single(i => i.Id == 101);
+        }
+
         public void Dispose()
         {
             server.Dispose();
