@@ -30,22 +30,32 @@ namespace V6
 
             var qry = "SELECT GROUP_ID, QUANTITY FROM BOM_GROUP WHERE BOM_ID = @bomId AND BOM_CLASS_ID = @classId";
 
-            var cmd = new SqlCommand(qry, sqlConnection);
-            cmd.Parameters.AddWithValue("@bomId", Id);
-            cmd.Parameters.AddWithValue("@classId", ClassId);
-            // Opens the context's own connection, so it must be closed on entry; an exception
-            // before Close leaves it open.
-            sqlConnection.Open();
-            var reader = cmd.ExecuteReader();
-            while (reader.Read())
+            using (var cmd = new SqlCommand(qry, sqlConnection))
             {
-                int? quoteGrpId = reader.GetInt32(0);
-                // The decimal quantity is turned into a double, which can lose precision.
-                double qty = reader.GetSqlDecimal(1).ToDouble();
-                var bomGrpQty = new V6BomGroup() { V6QuoteGroupId = quoteGrpId, V6QuoteGroup = null, Qty = qty };
-                results.Add(bomGrpQty);
+                cmd.Parameters.AddWithValue("@bomId", Id);
+                cmd.Parameters.AddWithValue("@classId", ClassId);
+                // Opens the context's own connection, so it must be closed on entry; it is closed
+                // again even when reading throws.
+                sqlConnection.Open();
+                try
+                {
+                    using (var reader = cmd.ExecuteReader())
+                    {
+                        while (reader.Read())
+                        {
+                            int? quoteGrpId = reader.GetInt32(0);
+                            // The decimal quantity is turned into a double, which can lose precision.
+                            double qty = reader.GetSqlDecimal(1).ToDouble();
+                            var bomGrpQty = new V6BomGroup() { V6QuoteGroupId = quoteGrpId, V6QuoteGroup = null, Qty = qty };
+                            results.Add(bomGrpQty);
+                        }
+                    }
+                }
+                finally
+                {
+                    sqlConnection.Close();
+                }
             }
-            sqlConnection.Close();
 
             for (var i = 0; i < results.Count; i++)
             {

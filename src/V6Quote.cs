@@ -193,18 +193,9 @@ namespace V6
         [Association(Storage="_v6QuoteConactLinks", OtherKey="_quoteId", ThisKey="Id")]
         public ICollection<V6QuoteContactLink> V6QuoteContactLinks
         {
-            // Any exception while reading the links gives null rather than an empty list, so
-            // callers must check for null.
             get
             {
-                try
-                {
-                    return _v6QuoteConactLinks.Where(lnk => lnk.QuoteVersionStart <= Version && Version <= lnk.QuoteVersionStop).ToList();
-                }
-                catch (Exception)
-                {
-                    return null;
-                }
+                return _v6QuoteConactLinks.Where(lnk => lnk.QuoteVersionStart <= Version && Version <= lnk.QuoteVersionStop).ToList();
             }
         }
     }

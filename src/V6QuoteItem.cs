@@ -103,7 +103,7 @@ namespace V6
         /// <summary>
         /// Calculated labour cost price
         /// </summary>
-        [Column(Name = "MARKUP_LAB")]
+        [Column(Name = "COST_LAB")]
         public decimal? CostLab { get; private set; }
 
         /// <summary>

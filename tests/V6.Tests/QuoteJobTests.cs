@@ -88,6 +88,8 @@ namespace V6.Tests
                 Assert.All(quote.V6QuoteItems, i => Assert.Same(quote, i.V6Quote));
                 Assert.Equal(new[] { "Window W1", "Old window" }, StandIn.Quote(context, 1, 1).V6QuoteItems.Select(i => i.ToString()));
                 Assert.Equal(1, context.V6QuoteItems.Single(i => i.Id == 103).V6Quote.Version);
+                var window = StandIn.Window(context);
+                Assert.Equal(new decimal?[] { 600m, 400m, 120m, 90m }, new[] { window.PriceMat, window.CostMat, window.PriceLab, window.CostLab });
             }
         }
 
