@@ -123,13 +123,13 @@ namespace V6
         [Association(Storage="_v6QuoteItems", OtherKey="_quoteId", ThisKey="Id")]
         public ICollection<V6QuoteItem> V6QuoteItems
         {
-            // Keeps items whose version range covers this quote's Version, drops item type 107,
+            // Keeps items whose version range covers this quote's Version, drops frames in frames,
             // and orders by position. Returns a new list each call, so adding to it changes
             // nothing.
             get
             {
                 return _v6QuoteItems
-                    .Where(qi=>qi.QuoteVersionStart <= Version && Version<= qi.QuoteVersionStop && qi.ItemType != 107)
+                    .Where(qi=>qi.QuoteVersionStart <= Version && Version<= qi.QuoteVersionStop && qi.ItemType != V6QuoteItem.V6_FRAME_FRAME)
                     .OrderBy(qi=>qi.QuotePos)
                     .ToList();
             }
