@@ -65,13 +65,10 @@ namespace V6
                 _customerRef.Entity = value;
             }
         }
-        /// <summary>
-        /// Despite its name, this field holds the customer address id from CUST_ADDR_ID.
-        /// </summary>
         [Column(Name = "CUST_ADDR_ID")]
-        private int? _custContactId;
+        private int? _custAddressId;
         private EntityRef<V6Address> _custAddressRef;
-        [Association(IsForeignKey = true, Storage = "_custAddressRef", ThisKey = "_custContactId")]
+        [Association(IsForeignKey = true, Storage = "_custAddressRef", ThisKey = "_custAddressId")]
         public virtual V6Address CustomerAddress
         {
             get
@@ -84,9 +81,9 @@ namespace V6
             }
         }
         [Column(Name="DEL_ADDR_ID")]
-        private int? _delContactId;
+        private int? _delAddressId;
         private EntityRef<V6Address> _delAddressRef;
-        [Association(IsForeignKey = true, Storage = "_delAddressRef", ThisKey = "_delContactId")]
+        [Association(IsForeignKey = true, Storage = "_delAddressRef", ThisKey = "_delAddressId")]
         public virtual V6Address DeliveryAddress
         {
             get
@@ -167,8 +164,8 @@ namespace V6
             // none, or no option header on the quote, gives a null colour.
             get
             {
-                var links = _FinColLinkId == null ? null : _v6OptLinks.SingleOrDefault(lnk => lnk.LogicalOption == 1 && lnk.OptionType == 1);
-                return links==null? null : links.V6FinColor;
+                var link = _FinColLinkId == null ? null : _v6OptLinks.SingleOrDefault(lnk => lnk.LogicalOption == 1 && lnk.OptionType == 1);
+                return link==null? null : link.V6FinColor;
             }
         }
 
@@ -189,13 +186,13 @@ namespace V6
             }
         }
         
-        private readonly EntitySet<V6QuoteContactLink> _v6QuoteConactLinks = new EntitySet<V6QuoteContactLink>();
-        [Association(Storage="_v6QuoteConactLinks", OtherKey="_quoteId", ThisKey="Id")]
+        private readonly EntitySet<V6QuoteContactLink> _v6QuoteContactLinks = new EntitySet<V6QuoteContactLink>();
+        [Association(Storage="_v6QuoteContactLinks", OtherKey="_quoteId", ThisKey="Id")]
         public ICollection<V6QuoteContactLink> V6QuoteContactLinks
         {
             get
             {
-                return _v6QuoteConactLinks.Where(lnk => lnk.QuoteVersionStart <= Version && Version <= lnk.QuoteVersionStop).ToList();
+                return _v6QuoteContactLinks.Where(lnk => lnk.QuoteVersionStart <= Version && Version <= lnk.QuoteVersionStop).ToList();
             }
         }
     }
