@@ -64,7 +64,7 @@ namespace V6
         /// Duration (hours)
         /// </summary>
         [Column(Name = "LAB_TIME")]
-        private decimal? _durationMin;
+        private decimal? _durationHours;
 
         /// <summary>
         /// QuoteGroup id
@@ -137,12 +137,12 @@ namespace V6
             get 
             {
                 // A null labour time counts as zero minutes rather than failing.
-                if (_durationMin == null)
+                if (_durationHours == null)
                     return 0;
-                // LAB_TIME is stored in hours, despite the field name, and is converted here to
-                // minutes. Math.Round on a decimal uses banker's rounding, so 0.025 hours (1.5
-                // minutes) gives 2, and 0.0416 hours (about 2.5 minutes) gives 2.
-                return (int)Math.Round(60M * _durationMin.Value); 
+                // LAB_TIME is stored in hours and is converted here to minutes. Math.Round on a
+                // decimal uses banker's rounding, so 0.025 hours (1.5 minutes) gives 2, and 0.0416
+                // hours (about 2.5 minutes) gives 2.
+                return (int)Math.Round(60M * _durationHours.Value); 
             }
         }
 
