@@ -44,16 +44,16 @@ namespace V6
         /// including 'F', means not default.
         /// </summary>
         [Column(Name = "IS_DEFAULT")]
-        private char _d;
+        private char _isDefaultChar;
         public bool IsDefault 
         { 
             get
             {
-                return _d == 'T';
+                return _isDefaultChar == 'T';
             }
             set
             {
-                _d = value ? 'T' : 'F';
+                _isDefaultChar = value ? 'T' : 'F';
             }
         }
     }
