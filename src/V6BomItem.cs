@@ -43,11 +43,12 @@ namespace V6
                     {
                         while (reader.Read())
                         {
-                            int? quoteGrpId = reader.GetInt32(0);
-                            // The decimal quantity is turned into a double, which can lose precision.
-                            double qty = reader.GetSqlDecimal(1).ToDouble();
-                            var bomGrpQty = new V6BomGroup() { V6QuoteGroupId = quoteGrpId, V6QuoteGroup = null, Qty = qty };
-                            results.Add(bomGrpQty);
+                            results.Add(new V6BomGroup()
+                            {
+                                V6QuoteGroupId = reader.GetInt32(0),
+                                // The decimal quantity is turned into a double, which can lose precision.
+                                Qty = reader.GetSqlDecimal(1).ToDouble()
+                            });
                         }
                     }
                 }
