@@ -318,7 +318,7 @@ namespace V6
 
     #endregion
 
-    #region V6QuoteItem Handling
+    #region V6BomGroup
 
     /// <summary>
     /// Pairs a quote group with a quantity; the id is internal so only this assembly can match
